@@ -381,7 +381,7 @@ static class AlbetraGlobFunctions
     public static string RestoreProject(string FileName)
     {
         string BaseDir = Environment.CurrentDirectory;
-        string ZipFilePath = "Uploads\\" + FileName;
+        string ZipFilePath = Path.Combine("Uploads", FileName);
         string TempPath = "tmprestore";
         try
         {   //clear temp folder

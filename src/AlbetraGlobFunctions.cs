@@ -498,8 +498,8 @@ static class AlbetraGlobFunctions
             string XMLPath = AlbetraGlobFunctions.XMLPath;
             XmlDocument doc = new XmlDocument();
             // The stream is closed before Save, because Save reopens the same path for writing.
-            FileStream f = new FileStream(XMLPath, FileMode.Open);
-            doc.Load(f);
+            using (FileStream f = new FileStream(XMLPath, FileMode.Open))
+                doc.Load(f);
             XmlElement Child1 = doc.CreateElement(Node);
             Child1.SetAttribute(Attribute, AttributeValue);
             XmlElement Child2 = doc.CreateElement(Element);
@@ -507,7 +507,6 @@ static class AlbetraGlobFunctions
             Child2.AppendChild(Child2Txt);
             Child1.AppendChild(Child2);
             doc.DocumentElement.AppendChild(Child1);
-            f.Close();
             doc.Save(XMLPath);
         }
         catch (Exception ex) { };
@@ -532,13 +531,13 @@ static class AlbetraGlobFunctions
         try
         {
             doc.Load(f);
+            f.Close();
             XmlNodeList nl = doc.GetElementsByTagName(Node);
             for (int i = 0; i < nl.Count; ++i)
             {
                 XmlElement x = (XmlElement)doc.GetElementsByTagName(Node)[i];
-                // Pairs the i-th Node with the i-th Element across the whole document, which holds
-                // only while every Node has exactly one Element in the same order.
-                XmlElement x1 = (XmlElement)doc.GetElementsByTagName(Element)[i];
+                // The first Element inside this Node, null if it has none.
+                XmlElement x1 = (XmlElement)x.GetElementsByTagName(Element)[0];
                 if (x.GetAttribute(Attribute) == AttributeValue)
                 {
                     justCreate = false;
@@ -570,14 +569,13 @@ static class AlbetraGlobFunctions
                 Child1.AppendChild(Child2);
                 doc.DocumentElement.AppendChild(Child1);
             }
+            doc.Save(XMLPath);
         }
         catch (Exception ex) { }
 
         finally
         {
             f.Close();
-            // Runs even after an exception, so a half-changed document can be written back.
-            doc.Save(XMLPath);
         }
     }
     public static string XMLRead(string Node, string Attribute, string AttributeValue, string Element)
@@ -586,23 +584,22 @@ static class AlbetraGlobFunctions
         {
             string XMLPath = AlbetraGlobFunctions.XMLPath;
             XmlDocument doc = new XmlDocument();
-            FileStream f = new FileStream(XMLPath, FileMode.Open);
-            doc.Load(f);
+            using (FileStream f = new FileStream(XMLPath, FileMode.Open))
+                doc.Load(f);
             string ElementValue = "";
             XmlNodeList nl = doc.GetElementsByTagName(Node);
             for (int i = 0; i < nl.Count; ++i)
             {
                 XmlElement x = (XmlElement)doc.GetElementsByTagName(Node)[i];
-                // Same positional pairing as in XMLUpdate. Returns "" if no Node matches and null
-                // if reading throws.
-                XmlElement x1 = (XmlElement)doc.GetElementsByTagName(Element)[i];
+                // Same pairing as in XMLUpdate. Returns "" if no Node matches and null if the
+                // matching Node has no Element or reading throws.
+                XmlElement x1 = (XmlElement)x.GetElementsByTagName(Element)[0];
                 if (x.GetAttribute(Attribute) == AttributeValue)
                 {
                     ElementValue = x1.InnerText;
                     break;
                 }
             }
-            f.Close();
             return ElementValue;
         }
         catch (Exception ex) { };
@@ -613,13 +610,13 @@ static class AlbetraGlobFunctions
         try
         {
             string XMLPath = AlbetraGlobFunctions.XMLPath;
-            FileStream f = new FileStream(XMLPath, FileMode.Open);
             XmlDocument doc = new XmlDocument();
-            doc.Load(f);
+            using (FileStream f = new FileStream(XMLPath, FileMode.Open))
+                doc.Load(f);
             XmlNodeList nl = doc.GetElementsByTagName(Node);
-            // The NodeList is live, so removing an item shifts the rest down and the node after it
-            // is skipped; only children of the root can be removed.
-            for (int i = 0; i < nl.Count; ++i)
+            // The NodeList is live and shrinks with each removal, so it is walked from the end;
+            // only children of the root can be removed.
+            for (int i = nl.Count - 1; i >= 0; --i)
             {
                 XmlElement x = (XmlElement)doc.GetElementsByTagName(Node)[i];
                 if (x.GetAttribute(Element) == ElementValue)
@@ -627,7 +624,6 @@ static class AlbetraGlobFunctions
                     doc.DocumentElement.RemoveChild(x);
                 }
             }
-            f.Close();
             doc.Save(XMLPath);
         }
         catch (Exception ex) { };

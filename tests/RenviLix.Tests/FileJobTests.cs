@@ -100,6 +100,15 @@ public class FileJobTests
         AlbetraGlobFunctions.XMLDelete("Setting", "name", "port");
         Assert.Equal("", AlbetraGlobFunctions.XMLRead("Setting", "name", "port", "Value"));
         Assert.Equal("plc1", AlbetraGlobFunctions.XMLRead("Setting", "name", "host", "Value"));
+
+        // Each node pairs with its own element, when another node has a differently named one.
+        AlbetraGlobFunctions.XMLInsert("Setting", "name", "mode", "Mode", "rtu");
+        AlbetraGlobFunctions.XMLInsert("Setting", "name", "baud", "Value", "9600");
+        Assert.Equal("9600", AlbetraGlobFunctions.XMLRead("Setting", "name", "baud", "Value"));
+        Assert.Null(AlbetraGlobFunctions.XMLRead("Setting", "name", "mode", "Value"));
+        AlbetraGlobFunctions.XMLUpdate("Setting", "name", "mode", "", "Value", "ascii");
+        Assert.Equal("ascii", AlbetraGlobFunctions.XMLRead("Setting", "name", "mode", "Value"));
+        Assert.Equal("9600", AlbetraGlobFunctions.XMLRead("Setting", "name", "baud", "Value"));
     }
 
     [Fact]

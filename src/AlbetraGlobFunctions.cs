@@ -272,8 +272,8 @@ static class AlbetraGlobFunctions
                 sb.Append("\"CurrentClockSpeed\":\"" + item.CurrentClockSpeed.ToString() + "\"\n");
                 sb.Append("},");
             }
-            // Drops the trailing comma of the last item. If the list is empty it removes the "["
-            // instead, so the output is no longer valid JSON.
+            // Drops the trailing comma of the last item. If the list is empty it removes the
+            // newline after "[" instead, which leaves an empty array.
             sb.Length -= 1;  //to remove last comma
             sb.Append("],\n");
 
@@ -346,9 +346,9 @@ static class AlbetraGlobFunctions
     {
         string BaseDir = AppContext.BaseDirectory;
         string FileBaseName = DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() + "-" + DateTime.Now.Day.ToString() + "-" + DateTime.Now.Hour.ToString() + "-" + DateTime.Now.Minute.ToString();
-        // Relative paths resolve against the current directory, while Uploads is recreated under
-        // BaseDirectory; the two agree only when they are the same folder.
-        string ZipFilePath = "Uploads\\" + FileBaseName + ".albetra";
+        // The temp folder resolves against the current directory; the archive goes to Uploads,
+        // which is recreated under BaseDirectory.
+        string ZipFilePath = Path.Combine(BaseDir, "Uploads", FileBaseName + ".albetra");
         string TempPath = "tmppmm";
         //Uploads folder
         if (Directory.Exists(BaseDir + "Uploads")) Directory.Delete(BaseDir + "Uploads", true);
@@ -357,16 +357,16 @@ static class AlbetraGlobFunctions
         if (Directory.Exists(TempPath)) Directory.Delete(TempPath, true);
         if (File.Exists(ZipFilePath)) File.Delete(ZipFilePath);
 
-        Directory.CreateDirectory(TempPath);
-        //Copy folders and files to temp folder
-        DirectoryCopy(BaseDir + "wwwroot", TempPath + "/wwwroot", true);
-
-        DirectoryCopy(BaseDir + "ProfileXML", TempPath + "/ProfileXML", true);
-        //copy root application files
-        DirectoryCopy(BaseDir, TempPath, false);
-
         try
         {
+            Directory.CreateDirectory(TempPath);
+            //Copy folders and files to temp folder
+            DirectoryCopy(BaseDir + "wwwroot", TempPath + "/wwwroot", true);
+
+            DirectoryCopy(BaseDir + "ProfileXML", TempPath + "/ProfileXML", true);
+            //copy root application files
+            DirectoryCopy(BaseDir, TempPath, false);
+
             System.IO.Compression.ZipFile.CreateFromDirectory(TempPath, ZipFilePath);
             if (Directory.Exists(TempPath)) Directory.Delete(TempPath, true);
             return FileBaseName + ".albetra";
@@ -381,7 +381,7 @@ static class AlbetraGlobFunctions
     public static string RestoreProject(string FileName)
     {
         string BaseDir = Environment.CurrentDirectory;
-        string ZipFilePath = Path.Combine("Uploads", FileName);
+        string ZipFilePath = Path.Combine(AppContext.BaseDirectory, "Uploads", FileName);
         string TempPath = "tmprestore";
         try
         {   //clear temp folder
@@ -396,8 +396,7 @@ static class AlbetraGlobFunctions
         return "FileNotReady";
     }
     /// <summary>
-    /// Errors, including a missing source, are swallowed, so the copy can stop partway through
-    /// without the caller knowing.
+    /// A missing source folder is skipped; any other error is thrown to the caller.
     /// </summary>
     private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
     {
@@ -429,7 +428,7 @@ static class AlbetraGlobFunctions
                 }
             }
         }
-        catch (Exception exc) { }
+        catch (DirectoryNotFoundException) { }
     }
     #region Utility
     /// <summary>

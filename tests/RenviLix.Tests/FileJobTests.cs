@@ -75,6 +75,12 @@ public class FileJobTests
             Assert.True(File.Exists("tmprestore/RenviLix.exe"));
             Assert.False(File.Exists("Uploads/" + name));
             Assert.Equal("FileNotReady", AlbetraGlobFunctions.RestoreProject(name));
+
+            // A file that can't be copied fails the backup.
+            using (File.Open("held.log", FileMode.Create, FileAccess.Write, FileShare.None))
+                program.DoCallBack(() => AppDomain.CurrentDomain.SetData("name", AlbetraGlobFunctions.BackupProject()));
+            File.Delete("held.log");
+            Assert.Equal("FileNotReady", program.GetData("name"));
         }
         finally
         {

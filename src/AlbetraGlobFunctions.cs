@@ -75,13 +75,13 @@ static class AlbetraGlobFunctions
         else
             mainForm.WriteToConsole(TextToAdd);
     }
-    public static void voidConfirmUDPSettingRequest()
+    public static void ConfirmUDPSettingRequest()
     {
         Program.WaitForUDPSetting = false;
     }
-    public static void setUDPSetting(String udpSettign)
+    public static void setUDPSetting(String udpSetting)
     {
-        Program.udpSettingString = udpSettign;
+        Program.udpSettingString = udpSetting;
     }
     /// <summary>
     /// One file per second of call time, so calls within the same second share a file and append,
@@ -604,7 +604,7 @@ static class AlbetraGlobFunctions
         catch (Exception ex) { };
         return null;
     }
-    public static void XMLDelete(string Node, string Element, string ElementValue)
+    public static void XMLDelete(string Node, string Attribute, string AttributeValue)
     {
         try
         {
@@ -618,7 +618,7 @@ static class AlbetraGlobFunctions
             for (int i = nl.Count - 1; i >= 0; --i)
             {
                 XmlElement x = (XmlElement)doc.GetElementsByTagName(Node)[i];
-                if (x.GetAttribute(Element) == ElementValue)
+                if (x.GetAttribute(Attribute) == AttributeValue)
                 {
                     doc.DocumentElement.RemoveChild(x);
                 }

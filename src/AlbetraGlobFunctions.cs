@@ -534,25 +534,25 @@ static class AlbetraGlobFunctions
             XmlNodeList nl = doc.GetElementsByTagName(Node);
             for (int i = 0; i < nl.Count; ++i)
             {
-                XmlElement x = (XmlElement)doc.GetElementsByTagName(Node)[i];
+                XmlElement nodeElement = (XmlElement)doc.GetElementsByTagName(Node)[i];
                 // The first Element inside this Node, null if it has none.
-                XmlElement x1 = (XmlElement)x.GetElementsByTagName(Element)[0];
-                if (x.GetAttribute(Attribute) == AttributeValue)
+                XmlElement valueElement = (XmlElement)nodeElement.GetElementsByTagName(Element)[0];
+                if (nodeElement.GetAttribute(Attribute) == AttributeValue)
                 {
                     justCreate = false;
                     // An empty NewAttributeValue keeps the attribute as it is.
-                    if (NewAttributeValue != "") x.SetAttribute(Attribute, NewAttributeValue);
-                    if (x1 == null)
+                    if (NewAttributeValue != "") nodeElement.SetAttribute(Attribute, NewAttributeValue);
+                    if (valueElement == null)
                     {
                         XmlElement Child2 = doc.CreateElement(Element);
                         XmlText Child2Txt = doc.CreateTextNode(ElementValue);
                         Child2.AppendChild(Child2Txt);
-                        x.AppendChild(Child2);
-                        doc.DocumentElement.AppendChild(x);
+                        nodeElement.AppendChild(Child2);
+                        doc.DocumentElement.AppendChild(nodeElement);
                     }
                     else
                     {
-                        x1.InnerText = ElementValue;
+                        valueElement.InnerText = ElementValue;
                     }
                     break;
                 }
@@ -589,13 +589,13 @@ static class AlbetraGlobFunctions
             XmlNodeList nl = doc.GetElementsByTagName(Node);
             for (int i = 0; i < nl.Count; ++i)
             {
-                XmlElement x = (XmlElement)doc.GetElementsByTagName(Node)[i];
+                XmlElement nodeElement = (XmlElement)doc.GetElementsByTagName(Node)[i];
                 // Same pairing as in XMLUpdate. Returns "" if no Node matches and null if the
                 // matching Node has no Element or reading throws.
-                XmlElement x1 = (XmlElement)x.GetElementsByTagName(Element)[0];
-                if (x.GetAttribute(Attribute) == AttributeValue)
+                XmlElement valueElement = (XmlElement)nodeElement.GetElementsByTagName(Element)[0];
+                if (nodeElement.GetAttribute(Attribute) == AttributeValue)
                 {
-                    ElementValue = x1.InnerText;
+                    ElementValue = valueElement.InnerText;
                     break;
                 }
             }
@@ -617,10 +617,10 @@ static class AlbetraGlobFunctions
             // only children of the root can be removed.
             for (int i = nl.Count - 1; i >= 0; --i)
             {
-                XmlElement x = (XmlElement)doc.GetElementsByTagName(Node)[i];
-                if (x.GetAttribute(Attribute) == AttributeValue)
+                XmlElement nodeElement = (XmlElement)doc.GetElementsByTagName(Node)[i];
+                if (nodeElement.GetAttribute(Attribute) == AttributeValue)
                 {
-                    doc.DocumentElement.RemoveChild(x);
+                    doc.DocumentElement.RemoveChild(nodeElement);
                 }
             }
             doc.Save(XMLPath);

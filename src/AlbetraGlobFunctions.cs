@@ -380,7 +380,6 @@ static class AlbetraGlobFunctions
     /// </summary>
     public static string RestoreProject(string FileName)
     {
-        string BaseDir = Environment.CurrentDirectory;
         string ZipFilePath = Path.Combine(AppContext.BaseDirectory, "Uploads", FileName);
         string TempPath = "tmprestore";
         try
@@ -472,7 +471,6 @@ static class AlbetraGlobFunctions
     {
         try
         {
-            string XMLPath = AlbetraGlobFunctions.XMLPath;
             if (!File.Exists(XMLPath))
             {
                 // Creates the file with an empty root element only when it is missing; an existing
@@ -494,7 +492,6 @@ static class AlbetraGlobFunctions
     {
         try
         {
-            string XMLPath = AlbetraGlobFunctions.XMLPath;
             XmlDocument doc = new XmlDocument();
             // The stream is closed before Save, because Save reopens the same path for writing.
             using (FileStream f = new FileStream(XMLPath, FileMode.Open))
@@ -515,7 +512,6 @@ static class AlbetraGlobFunctions
     /// </summary>
     public static void XMLUpdate(string Node, string Attribute, string AttributeValue, string NewAttributeValue, string Element, string ElementValue)
     {
-        string XMLPath = AlbetraGlobFunctions.XMLPath;
         bool justCreate = true;
         if (!File.Exists(XMLPath))
         {
@@ -534,7 +530,7 @@ static class AlbetraGlobFunctions
             XmlNodeList nl = doc.GetElementsByTagName(Node);
             for (int i = 0; i < nl.Count; ++i)
             {
-                XmlElement nodeElement = (XmlElement)doc.GetElementsByTagName(Node)[i];
+                XmlElement nodeElement = (XmlElement)nl[i];
                 // The first Element inside this Node, null if it has none.
                 XmlElement valueElement = (XmlElement)nodeElement.GetElementsByTagName(Element)[0];
                 if (nodeElement.GetAttribute(Attribute) == AttributeValue)
@@ -581,7 +577,6 @@ static class AlbetraGlobFunctions
     {
         try
         {
-            string XMLPath = AlbetraGlobFunctions.XMLPath;
             XmlDocument doc = new XmlDocument();
             using (FileStream f = new FileStream(XMLPath, FileMode.Open))
                 doc.Load(f);
@@ -589,7 +584,7 @@ static class AlbetraGlobFunctions
             XmlNodeList nl = doc.GetElementsByTagName(Node);
             for (int i = 0; i < nl.Count; ++i)
             {
-                XmlElement nodeElement = (XmlElement)doc.GetElementsByTagName(Node)[i];
+                XmlElement nodeElement = (XmlElement)nl[i];
                 // Same pairing as in XMLUpdate. Returns "" if no Node matches and null if the
                 // matching Node has no Element or reading throws.
                 XmlElement valueElement = (XmlElement)nodeElement.GetElementsByTagName(Element)[0];
@@ -608,7 +603,6 @@ static class AlbetraGlobFunctions
     {
         try
         {
-            string XMLPath = AlbetraGlobFunctions.XMLPath;
             XmlDocument doc = new XmlDocument();
             using (FileStream f = new FileStream(XMLPath, FileMode.Open))
                 doc.Load(f);
@@ -617,7 +611,7 @@ static class AlbetraGlobFunctions
             // only children of the root can be removed.
             for (int i = nl.Count - 1; i >= 0; --i)
             {
-                XmlElement nodeElement = (XmlElement)doc.GetElementsByTagName(Node)[i];
+                XmlElement nodeElement = (XmlElement)nl[i];
                 if (nodeElement.GetAttribute(Attribute) == AttributeValue)
                 {
                     doc.DocumentElement.RemoveChild(nodeElement);
@@ -654,13 +648,11 @@ static class AlbetraGlobFunctions
     {
         if (File.Exists(FileName))
         {
-            object obj;
             XmlSerializer xSerial = new XmlSerializer(typeof(T));
             using (var reader = new StreamReader(FileName))
             {
-                obj = (T)xSerial.Deserialize(reader);
+                return (T)xSerial.Deserialize(reader);
             }
-            return (T)obj;
         }
         else
         {

@@ -525,8 +525,8 @@ static class AlbetraGlobFunctions
         FileStream f = new FileStream(XMLPath, FileMode.Open);
         try
         {
-            doc.Load(f);
-            f.Close();
+            using (f)
+                doc.Load(f);
             XmlNodeList nl = doc.GetElementsByTagName(Node);
             for (int i = 0; i < nl.Count; ++i)
             {
@@ -567,11 +567,6 @@ static class AlbetraGlobFunctions
             doc.Save(XMLPath);
         }
         catch (Exception ex) { }
-
-        finally
-        {
-            f.Close();
-        }
     }
     public static string XMLRead(string Node, string Attribute, string AttributeValue, string Element)
     {
